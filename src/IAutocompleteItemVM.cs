@@ -1,0 +1,5 @@
+namespace SolmeTix;
+
+public interface IAutocompleteItemVM
+{
+}

@@ -1,0 +1,6 @@
+namespace SolmeTix;
+
+public interface ICompositionBatch
+{
+    void RegisterController<TFrame>(Func<FrameController<TFrame>> createController);
+}

@@ -1,0 +1,6 @@
+namespace SolmeTix;
+
+public class IndicatorFrame : Frame
+{
+    public bool Exists { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace SolmeTix;
+
+public class TextFrame : Frame
+{
+    public string Text { get; set; }
+}
