@@ -79,10 +79,11 @@ public partial class AutocompleteFrameLoadingController : FrameController<IAutoc
         Frame.Items.SetHidden(string.IsNullOrWhiteSpace(Frame.Text) && !(Frame.LoadOnFocus && Frame.Active) && !Frame.LoadOnBind);
         Frame.EmptyMessage.SetHidden(string.IsNullOrWhiteSpace(Frame.Text), "message");
 
-        // With nothing to search, pending loads are cancelled by replacing the token, and the list
-        // is emptied.
+        // With nothing to search, the pending delayed load is dropped, running loads are cancelled by
+        // replacing the token, and the list is emptied.
         if (string.IsNullOrWhiteSpace(Frame.Text) && !(Frame.LoadOnFocus && Frame.Active) && !Frame.LoadOnBind)
         {
+            _delayTimer?.Dispose();
             _loadingIndicatorShowTimer?.Dispose();
 
             RecreateToken();
