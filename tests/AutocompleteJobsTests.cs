@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using Nito.AsyncEx;
 using Xunit;
 
