@@ -126,20 +126,27 @@ public partial class AutocompleteFrameLoadingController : FrameController<IAutoc
         }
 
         // RecreateToken gives each request a new token, so a newer request supersedes the older
-        // one.
-        Frame.LoadingFunction(Frame.Text, Frame.VirtualScrollingEnabled ? skip : null, Frame.VirtualScrollingEnabled ? TAKE : null, RecreateToken())
+        // one, and a superseded request's continuations leave the newer one's state alone.
+        var token = RecreateToken();
+        Frame.LoadingFunction(Frame.Text, Frame.VirtualScrollingEnabled ? skip : null, Frame.VirtualScrollingEnabled ? TAKE : null, token)
             .OnContinueOnUI(() =>
             {
+                if (token.IsCancellationRequested)
+                    return;
                 _loadingIndicatorShowTimer?.Dispose();
                 Frame.LoadingIndicator.Exists = false;
             })
             .OnFaultOnUI(ex =>
             {
+                if (token.IsCancellationRequested)
+                    return;
                 _virtuallyScrollableFrame?.CompleteLoadingNextPage(false);
                 Frame.ErrorHandler?.Invoke(ex);
             })
             .OnCompletedOnUI(items =>
             {
+                if (token.IsCancellationRequested)
+                    return;
                 // A null result is treated as an empty page.
                 ObservableCollection<IAutocompleteItemVM> collection = items?.ToObservableCollection() ?? new ObservableCollection<IAutocompleteItemVM>();
 
