@@ -1,5 +1,3 @@
-using SolmeTix;
-
 namespace SolmeTix;
 
 [Generated]

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.ObjectModel;
-using SolmeTix;
 
 namespace SolmeTix;
 
