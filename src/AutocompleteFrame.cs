@@ -202,9 +202,9 @@ public partial class AutocompleteFrame<T> : TextEditorFrame, IAutocompleteFrame 
     /// </summary>
     void IAutocompleteFrame.AddItemsToDataSource(IList<IAutocompleteItemVM> items)
     {
-        var deataSourceCollection = (ICollection<T>)Items.DataSource;
+        var dataSourceCollection = (ICollection<T>)Items.DataSource;
         var tItems = items.Select(x => x as T);
-        deataSourceCollection.AddRange(tItems);
+        dataSourceCollection.AddRange(tItems);
     }
 
     void IAutocompleteFrame.ClearDataSource()
