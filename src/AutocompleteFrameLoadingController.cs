@@ -101,7 +101,7 @@ public partial class AutocompleteFrameLoadingController : FrameController<IAutoc
         }
 
         _delayTimer?.Dispose();
-        _delayTimer = Timer.Main.SheduleAction(() =>
+        _delayTimer = Timer.Main.ScheduleAction(() =>
         {
             if (!loadStarted)
                 LoadData();
@@ -118,7 +118,7 @@ public partial class AutocompleteFrameLoadingController : FrameController<IAutoc
         if (skip == 0)
         {
             _loadingIndicatorShowTimer?.Dispose();
-            _loadingIndicatorShowTimer = Timer.Main.SheduleAction(() =>
+            _loadingIndicatorShowTimer = Timer.Main.ScheduleAction(() =>
             {
                 Frame.LoadingIndicator.Exists = true;
             }, 200);

@@ -10,7 +10,7 @@ public class Timer
     /// <summary>
     /// Runs the action once, after the delay, unless the returned timer is disposed before it runs.
     /// </summary>
-    public ITimer SheduleAction(Action action, int milliseconds)
+    public ITimer ScheduleAction(Action action, int milliseconds)
     {
         var timer = new ScheduledAction();
         Task.Delay(milliseconds, timer.Cancellation.Token).ContinueWith(_ =>
