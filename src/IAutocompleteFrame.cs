@@ -4,9 +4,9 @@ namespace SolmeTix;
 public partial interface IAutocompleteFrame : ITextEditorFrame
 {
     /// <summary>
-    /// Hides the base Value so selection works with autocomplete items.
+    /// The selected suggestion.
     /// </summary>
-    new IAutocompleteItemVM Value { get; set; }
+    IAutocompleteItemVM Value { get; set; }
     IListFrame Items { get; }
     CommandFrame ClearField { get; }
     IndicatorFrame LoadingIndicator { get; }
@@ -18,7 +18,7 @@ public partial interface IAutocompleteFrame : ITextEditorFrame
     /// <summary>
     /// Arguments are term, skip, take and token. skip and take are null when paging is off.
     /// </summary>
-    new Func<string, int?, int?, CancellationToken, Task<IList<IAutocompleteItemVM>>> LoadingFunction { get; }
+    Func<string, int?, int?, CancellationToken, Task<IList<IAutocompleteItemVM>>> LoadingFunction { get; }
     Func<string> GetEmptyMessageText { get; }
 
     /// <summary>
