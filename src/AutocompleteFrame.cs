@@ -203,8 +203,7 @@ public partial class AutocompleteFrame<T> : TextEditorFrame, IAutocompleteFrame 
     void IAutocompleteFrame.AddItemsToDataSource(IList<IAutocompleteItemVM> items)
     {
         var dataSourceCollection = (ICollection<T>)Items.DataSource;
-        var tItems = items.Select(x => x as T);
-        dataSourceCollection.AddRange(tItems);
+        dataSourceCollection.AddRange(items.Select(x => x as T));
     }
 
     void IAutocompleteFrame.ClearDataSource()
